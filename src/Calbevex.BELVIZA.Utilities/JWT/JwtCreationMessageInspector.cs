@@ -14,7 +14,7 @@ namespace Calbevex.BELVIZA.Utilities.JWT
     /// Puts "Authorization: Bearer token" on each request: a JWT naming the current user, valid for five minutes,
     /// signed HS256 with the UTF-8 bytes of the MA key.
     /// </summary>
-    public class JwtCreationMessageInspector : IClientMessageInspector
+    internal class JwtCreationMessageInspector : IClientMessageInspector
     {
         public object BeforeSendRequest(ref Message request, IClientChannel channel)
         {

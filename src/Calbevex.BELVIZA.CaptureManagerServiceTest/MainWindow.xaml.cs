@@ -119,15 +119,15 @@ namespace Calbevex.BELVIZA.CaptureManagerServiceTest
         
         private void LoadCert()
         {
-            var localMachineStore = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            var currentUserStore = new X509Store(StoreName.My, StoreLocation.CurrentUser);
             X509Certificate2 cert = GetCertificate(ConfigurationManager.AppSettings["certificate"]);
 
-            localMachineStore.Open(OpenFlags.ReadWrite);
-            if (!localMachineStore.Certificates.Contains(cert))
+            currentUserStore.Open(OpenFlags.ReadWrite);
+            if (!currentUserStore.Certificates.Contains(cert))
             {
-                localMachineStore.Add(cert);
+                currentUserStore.Add(cert);
             }
-            localMachineStore.Close();
+            currentUserStore.Close();
         }
 
         private string GetProtocolFromAddress()

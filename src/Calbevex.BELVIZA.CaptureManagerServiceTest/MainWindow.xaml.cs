@@ -132,8 +132,7 @@ namespace Calbevex.BELVIZA.CaptureManagerServiceTest
 
         private string GetProtocolFromAddress()
         {
-            Uri uri = new Uri(ConfigurationManager.AppSettings["clientAddress"]);
-            return uri.Scheme;
+            return new Uri(ConfigurationManager.AppSettings["clientAddress"]).Scheme;
         }
 
         private EndpointIdentity CreateEndpointIdentity()
@@ -145,8 +144,7 @@ namespace Calbevex.BELVIZA.CaptureManagerServiceTest
                 X509Certificate2Collection matches = localMachineStore.Certificates.Find(X509FindType.FindByThumbprint, GetCertificate(ConfigurationManager.AppSettings["certificate"]).Thumbprint, false);
                 X509Certificate2 cert = matches[0];
                 localMachineStore.Close();
-                EndpointIdentity identity = EndpointIdentity.CreateX509CertificateIdentity(cert);
-                return identity;
+                return EndpointIdentity.CreateX509CertificateIdentity(cert);
             }
 
             catch (Exception ex)
@@ -302,7 +300,7 @@ namespace Calbevex.BELVIZA.CaptureManagerServiceTest
         {
             foreach (string device in devices)
             {
-                ResultBox.Text += String.Format("{0}: {1}\n", deviceType.ToString(), device);
+                ResultBox.Text += String.Format("{0}: {1}\n", deviceType, device);
             }
         }
 
